@@ -197,7 +197,7 @@ namespace Talnevia.fun.Tests
             Assert.Equal(ImageFormat.Jpeg, ImageSet.GetFormat("a.tif"));
             Assert.Equal("/upfile/32434.jpg", ImageSet.GetImageUrlFromThumbnail("/upfile/32434_s.jpg"));
             Assert.Equal("/upfile/32434.jpg", ImageSet.GetImageUrlFromThumbnail("/upfile/32434.jpg"));
-            Assert.Equal("http://example.com/", ImageSet.GetAllPicUrl("<p>no pictures</p>") + "http://example.com/");
+            Assert.Equal("", ImageSet.GetAllPicUrl("<p>no pictures</p>"));
             Assert.Equal("/a.jpg,b.PNG", ImageSet.GetAllPicUrl("<img src=\"/a.jpg\"><IMG SRC='b.PNG'><img src=\"/a.jpg\">"));
         }
 
