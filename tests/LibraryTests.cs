@@ -241,11 +241,24 @@ namespace Talnevia.fun.Tests
         {
             string file = Picture(300, 100, "png");
             ImageSet.AddImageSignText(file, "ab", 10);
+            // 黑底从 y = 100 - (10 + 20 / 3) 画到底：其上不变，其中大多是黑的，并有白字；字形随字体而变，不看哪一个像素
+            int top = (int)(100 - (10 + 20f / 3)), dark = 0, light = 0;
             using (Bitmap img = new Bitmap(file))
             {
-                Assert.Equal(Color.Red.ToArgb(), img.GetPixel(1, 1).ToArgb());
-                Assert.Equal(Color.Black.ToArgb(), img.GetPixel(1, 95).ToArgb());
+                for (int y = 0; y < 100; y++)
+                    for (int x = 0; x < 300; x++)
+                    {
+                        float brightness = img.GetPixel(x, y).GetBrightness();
+                        if (y < top - 1)
+                            Assert.Equal((x < 150 ? Color.Red : Color.Blue).ToArgb(), img.GetPixel(x, y).ToArgb());
+                        else if (y > top && brightness < 0.25f)
+                            dark++;
+                        else if (y > top && brightness > 0.75f)
+                            light++;
+                    }
             }
+            Assert.True(dark > 300 * (99 - top) / 2, "dark: " + dark);
+            Assert.True(light > 0);
             string narrow = Picture(110, 100, "png");
             byte[] before = File.ReadAllBytes(narrow);
             ImageSet.AddImageSignText(narrow, "too long", 10);
