@@ -248,12 +248,12 @@ namespace Talnevia.fun.Tests
                 for (int y = 0; y < 100; y++)
                     for (int x = 0; x < 300; x++)
                     {
-                        float brightness = img.GetPixel(x, y).GetBrightness();
+                        Color pixel = img.GetPixel(x, y);
                         if (y < top - 1)
-                            Assert.Equal((x < 150 ? Color.Red : Color.Blue).ToArgb(), img.GetPixel(x, y).ToArgb());
-                        else if (y > top && brightness < 0.25f)
+                            Assert.Equal((x < 150 ? Color.Red : Color.Blue).ToArgb(), pixel.ToArgb());
+                        else if (y > top && pixel.GetBrightness() < 0.25f)
                             dark++;
-                        else if (y > top && brightness > 0.75f)
+                        else if (y > top && pixel.GetBrightness() > 0.75f)
                             light++;
                     }
             }
