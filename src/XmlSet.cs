@@ -41,7 +41,8 @@ namespace Talnevia.fun
         /// <param name="element">要插入的节点名称</param>
         /// <param name="attribute">节点属性名称，如果为空，新建节点，否则，新建节点属性</param>
         /// <param name="value">值，如果新建节点，则为节点值，否则，为节点属性信息</param>
-        public static void Insert(string path, string node, string element, string attribute, string value)
+        /// <returns>成功返回true，找不到节点或读写文件失败返回false</returns>
+        public static bool Insert(string path, string node, string element, string attribute, string value)
         {
             try
             {
@@ -72,7 +73,8 @@ namespace Talnevia.fun
                 }
                 doc.Save(path);
             }
-            catch { }
+            catch { return false; }
+            return true;
         }
         #endregion
 
@@ -84,7 +86,8 @@ namespace Talnevia.fun
         /// <param name="node">XML根节点</param>
         /// <param name="attribute">节点属性，如果为空则更新节点信息，否则更新节点属性信息</param>
         /// <param name="value">要更新的值</param>
-        public static void Update(string path, string node, string attribute, string value)
+        /// <returns>成功返回true，找不到节点或读写文件失败返回false</returns>
+        public static bool Update(string path, string node, string attribute, string value)
         {
             try
             {
@@ -103,7 +106,8 @@ namespace Talnevia.fun
                 }
                 doc.Save(path);
             }
-            catch { }
+            catch { return false; }
+            return true;
         }
         #endregion
 
@@ -114,7 +118,8 @@ namespace Talnevia.fun
         /// <param name="path">XML文件路径的服务器端地址</param>
         /// <param name="node">XML根节点</param>
         /// <param name="attribute">节点属性，如果为空则直接移除节点，否则移除节点属性信息</param>
-        public static void Delete(string path, string node, string attribute)
+        /// <returns>成功返回true，找不到节点或读写文件失败返回false</returns>
+        public static bool Delete(string path, string node, string attribute)
         {
             try
             {
@@ -133,7 +138,8 @@ namespace Talnevia.fun
                 }
                 doc.Save(path);
             }
-            catch { }
+            catch { return false; }
+            return true;
         }
         #endregion
 

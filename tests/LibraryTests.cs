@@ -129,23 +129,31 @@ namespace Talnevia.fun.Tests
             Assert.Equal("1", XmlSet.Read(path, "/root/item", "id"));
             Assert.Equal("", XmlSet.Read(path, "/root/none", ""));
 
-            XmlSet.Insert(path, "/root", "note", "", "two");
+            Assert.True(XmlSet.Insert(path, "/root", "note", "", "two"));
             XmlSet.Insert(path, "/root", "link", "href", "x");
             XmlSet.Insert(path, "/root/item", "", "lang", "zh");
             Assert.Equal("two", XmlSet.Read(path, "/root/note", null));
             Assert.Equal("x", XmlSet.Read(path, "/root/link", "href"));
             Assert.Equal("zh", XmlSet.Read(path, "/root/item", "lang"));
 
-            XmlSet.Update(path, "/root/item", "", "uno");
+            Assert.True(XmlSet.Update(path, "/root/item", "", "uno"));
             XmlSet.Update(path, "/root/item", "id", "9");
             Assert.Equal("uno", XmlSet.Read(path, "/root/item", ""));
             Assert.Equal("9", XmlSet.Read(path, "/root/item", "id"));
 
-            XmlSet.Delete(path, "/root/item", "lang");
+            Assert.True(XmlSet.Delete(path, "/root/item", "lang"));
             XmlSet.Delete(path, "/root/note", "");
             Assert.Equal("", XmlSet.Read(path, "/root/item", "lang"));
             Assert.Equal("", XmlSet.Read(path, "/root/note", ""));
             Assert.Equal("uno", XmlSet.Read(path, "/root", ""));
+
+            // 找不到节点时报告失败，文件不变
+            string before = File.ReadAllText(path);
+            Assert.False(XmlSet.Insert(path, "/root/none", "note", "", "x"));
+            Assert.False(XmlSet.Update(path, "/root/none", "", "x"));
+            Assert.False(XmlSet.Delete(path, "/root/none", ""));
+            Assert.False(XmlSet.Update(path + ".none", "/root/item", "", "x"));
+            Assert.Equal(before, File.ReadAllText(path));
         }
 
         static string Picture(int w, int h, string ext)
