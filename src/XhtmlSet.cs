@@ -133,8 +133,8 @@ namespace Talnevia.fun
                 }
                 // Replace swaps every occurrence of the src text inside the tag, not only the src
                 // attribute. The tag is rebuilt with the "<img" and ">" that the search leaves
-                // out.
-                midstr = "<img" + midstr.Replace(src, FormatRemoteUrl(src, objurl)) + ">";
+                // out. An empty src has nothing to replace, so that tag is kept as it is.
+                midstr = "<img" + (src == "" ? midstr : midstr.Replace(src, FormatRemoteUrl(src, objurl))) + ">";
 
                 HtmlCode = HtmlCode.Substring(0, il) + midstr + HtmlCode.Substring(ir);
                 // Advance past the rewritten tag so it is not processed a second time.
@@ -228,22 +228,22 @@ namespace Talnevia.fun
         }
         public static string RemoveScriptTag(string HtmlCode)
         {
-            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<script\b[^<>]*>[^\0]*</script>", "", RegexOptions.IgnoreCase);
+            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<script\b[^<>]*>[^\0]*?</script>", "", RegexOptions.IgnoreCase);
             return HtmlCode;
         }
         public static string RemoveIframeTag(string HtmlCode)
         {
-            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<iframe\b[^<>]*>[^\0]*</iframe>", "", RegexOptions.IgnoreCase);
+            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<iframe\b[^<>]*>[^\0]*?</iframe>", "", RegexOptions.IgnoreCase);
             return HtmlCode;
         }
         public static string RemoveObjectTag(string HtmlCode)
         {
-            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<object\b[^>]*>[^\0]*</object>", "", RegexOptions.IgnoreCase);
+            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<object\b[^>]*>[^\0]*?</object>", "", RegexOptions.IgnoreCase);
             return HtmlCode;
         }
         public static string RemoveAppletTag(string HtmlCode)
         {
-            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<applet\b[^>]*>[^\0]*</applet>", "", RegexOptions.IgnoreCase);
+            HtmlCode = System.Text.RegularExpressions.Regex.Replace(HtmlCode, @"<applet\b[^>]*>[^\0]*?</applet>", "", RegexOptions.IgnoreCase);
             return HtmlCode;
         }
         public static string RemoveSpanTag(string HtmlCode)

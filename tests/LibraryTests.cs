@@ -89,6 +89,8 @@ namespace Talnevia.fun.Tests
                 XhtmlSet.FormatImg("<p><img alt=\"\"><img src=\"b.png\" alt=\"原\"></p>", "图"));
             Assert.Equal("<img src=\"http://example.com/p/a.jpg\" class=\"x\"><b></b>",
                 XhtmlSet.FormatAllPicUrl("<img src=\"a.jpg\" class=\"x\"><b><img title=1></b>", "http://example.com/p/q.html"));
+            Assert.Equal("<img src=\"\"><img src=\"http://example.com/p/a.jpg\">",
+                XhtmlSet.FormatAllPicUrl("<img src=\"\"><img src=\"a.jpg\">", "http://example.com/p/q.html"));
             Assert.Equal("http://example.com/c.html", XhtmlSet.FormatRemoteUrl("../c.html", "http://example.com/a/b.html"));
         }
 
@@ -111,6 +113,11 @@ namespace Talnevia.fun.Tests
             Assert.DoesNotContain("2", XhtmlSet.RemoveIframeTag(html));
             Assert.DoesNotContain("3", XhtmlSet.RemoveObjectTag(html));
             Assert.DoesNotContain("4", XhtmlSet.RemoveAppletTag(html));
+            // 两段之间的文字保留
+            Assert.Equal("读 书", XhtmlSet.FormatNovelText("读<script>1</script> <script>2</script>书"));
+            Assert.Equal("a b", XhtmlSet.RemoveIframeTag("a<iframe>1</iframe> <iframe>2</iframe>b"));
+            Assert.Equal("a b", XhtmlSet.RemoveObjectTag("a<object>1</object> <object>2</object>b"));
+            Assert.Equal("a b", XhtmlSet.RemoveAppletTag("a<applet>1</applet> <applet>2</applet>b"));
             Assert.DoesNotContain("span>", XhtmlSet.RemoveSpanTag(html));
             Assert.DoesNotContain("font>", XhtmlSet.RemoveFontTag(html));
             Assert.DoesNotContain("table>", XhtmlSet.RemoveTableTag(html));
