@@ -5,6 +5,8 @@ namespace Talnevia.fun
 {
     public class Remote
     {
+        //每个线程一个请求对象，同时处理的请求不会互相打开、中止对方的请求
+        [ThreadStatic]
         static WinHttp.WinHttpRequest _WinHttpRequest = null;
 
         /// <summary>取得远程网页的HTML代码

@@ -3,6 +3,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace Talnevia.fun.Tests
@@ -26,6 +27,36 @@ namespace Talnevia.fun.Tests
             Assert.Equal("<p>中文网页</p>", Remote.GetHtmlCode(Host.Url + "gb.html"));
             Assert.Equal("<p>中文网页</p>", Remote.GetHtmlCode(Host.Url + "u8.html", "utf-8"));
             Assert.Equal("", Remote.GetHtmlCode(Host.Url + "none.html"));
+        }
+
+        [Fact]
+        public void GetHtmlCode_CallersAtOnceEachGetTheirOwnPage()
+        {
+            string[] wrong = new string[2];
+            Thread[] threads = new Thread[2];
+            for (int i = 0; i < 2; i++)
+            {
+                int k = i;
+                File.WriteAllText(Path.Combine(Host.Site, "page" + k + ".html"), "page " + k);
+                threads[k] = new Thread(() =>
+                {
+                    try
+                    {
+                        for (int n = 0; n < 20 && wrong[k] == null; n++)
+                            if (Remote.GetHtmlCode(Host.Url + "page" + k + ".html") != "page " + k)
+                                wrong[k] = "another page";
+                    }
+                    catch (Exception e)
+                    {
+                        wrong[k] = e.Message;
+                    }
+                });
+            }
+            foreach (Thread t in threads)
+                t.Start();
+            foreach (Thread t in threads)
+                t.Join();
+            Assert.Equal(new string[2], wrong);
         }
 
         [Fact]
