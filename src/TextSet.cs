@@ -31,7 +31,7 @@ namespace Talnevia.fun
             {
                 foreach (char c in s)
                 {
-                    if (!char.IsNumber(c))
+                    if (c < '0' || c > '9')
                     {
                         ret = false;
                         break;
@@ -66,7 +66,7 @@ namespace Talnevia.fun
         /// <param name="inputPhone"></param>
         public static bool IsPhone(string inputPhone)
         {
-            string strRegex = @"(^(0[0-9]{2,3}[-]?)?[2-9][0-9]{6,7}([-]?[0-9]{1,4})?$)|(^1[3|5][0-9]\d{8})";
+            string strRegex = @"(^(0[0-9]{2,3}[-]?)?[2-9][0-9]{6,7}([-]?[0-9]{1,4})?$)|(^1[35][0-9]\d{8}$)";
             Regex re = new Regex(strRegex);
             if (re.IsMatch(inputPhone))
                 return true;
