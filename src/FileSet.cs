@@ -215,7 +215,7 @@ namespace Talnevia.fun
                 catch
                 { return false; }
             }
-            return true;
+            return path != "";
         }
         /// <summary>
         /// 保存文本文件，如果那个此路径不存在，则尝试创建(用文本流的方式)
@@ -249,7 +249,7 @@ namespace Talnevia.fun
                 }
                 catch { return false; }
             }
-            return true;
+            return path != "";
         }
 
         /// <summary>
