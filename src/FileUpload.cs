@@ -55,7 +55,13 @@ namespace Talnevia.fun
                 {
                     SavePath = SavePath + "/" + Convert.ToString(System.DateTime.Today.Year % 10) + "/" + System.DateTime.Today.DayOfYear.ToString();
                     FileSet.CreateDirectory(SavePath);
-                    SavePath = SavePath + "/" + System.DateTime.Now.Hour.ToString() + System.DateTime.Now.Minute.ToString() + Rand.IntAndChar(2) + "." + ext;
+                    //重名时另取文件名，不覆盖已上传的文件
+                    string folder = SavePath;
+                    do
+                    {
+                        SavePath = folder + "/" + System.DateTime.Now.Hour.ToString() + System.DateTime.Now.Minute.ToString() + Rand.IntAndChar(2) + "." + ext;
+                    }
+                    while (System.IO.File.Exists(FileSet.GetMapPath(SavePath)));
                     try
                     {
 
