@@ -64,7 +64,8 @@ namespace Talnevia.fun
 
                 int y1 = rand.Next(image.Height);
 
-                g.DrawPie(new Pen(Color.LightGray, 0), x1, y1, 4, 4, 1, 1);
+                using (Pen p = new Pen(Color.LightGray, 0))
+                    g.DrawPie(p, x1, y1, 4, 4, 1, 1);
             }
 
             for (int i = 0; i < checkCode.Length; i++)
@@ -79,6 +80,8 @@ namespace Talnevia.fun
                     top = 1;
                 }
                 g.DrawString(checkCode.Substring(i, 1), f, b, (float)(2 + (i * 10)), top);
+                f.Dispose();
+                b.Dispose();
             }
             MemoryStream ms = new MemoryStream();
             image.Save(ms, ImageFormat.Jpeg);

@@ -54,6 +54,7 @@ namespace Talnevia.fun
             finally
             {
                 message.Dispose();
+                mailclient.Dispose();
             }
             return err;
         }

@@ -80,6 +80,8 @@ namespace Talnevia.fun
             cs.FlushFinalBlock();//清除此流缓冲区的数据并使所有缓冲数据写入到基础数据源或储存库
             ms.Close();//关闭当前流
             byte[] bytOut = ms.ToArray();//将流内容保存到数组中
+            cs.Dispose();
+            encrypto.Dispose();
             return Convert.ToBase64String(bytOut);//将一个字节数组转换为其等效的以 64 为基的数字编码字符串的形式
         }
 
@@ -97,7 +99,9 @@ namespace Talnevia.fun
             ICryptoTransform decrypto = mobjCryptoService.CreateDecryptor();//利用提供的密钥和 IV 创建对称解密器对象      
             CryptoStream cs = new CryptoStream(ms, decrypto, CryptoStreamMode.Read);//定义将数据流链接到解密转换的流
             StreamReader sr = new StreamReader(cs);
-            return sr.ReadToEnd();
+            using (decrypto)
+            using (sr)
+                return sr.ReadToEnd();
         }
     }
 }
