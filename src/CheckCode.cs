@@ -79,7 +79,7 @@ namespace Talnevia.fun
                 {
                     top = 1;
                 }
-                g.DrawString(checkCode.Substring(i, 1), f, b, (float)(2 + (i * 10)), top);
+                g.DrawString(checkCode.Substring(i, 1), f, b, 2 + (i * 10), top);
                 f.Dispose();
                 b.Dispose();
             }

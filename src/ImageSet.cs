@@ -212,7 +212,7 @@ namespace Talnevia.fun
                 }
             }
 
-            if ((float)(Math.Abs(ow - oh) * 10) / (float)Math.Max(ow, oh) < 1)
+            if ((float)(Math.Abs(ow - oh) * 10) / Math.Max(ow, oh) < 1)
             {
                 LittleModle = 3;
             }
@@ -423,7 +423,7 @@ namespace Talnevia.fun
                     ypos = 0;
                     break;
                 case 2:
-                    xpos = (int)((WatemarkImg.Width * (float).50) - (waterImg.Width / 2));
+                    xpos = (int)((WatemarkImg.Width * .50F) - (waterImg.Width / 2));
                     ypos = 0;
                     break;
                 case 3:
@@ -432,22 +432,22 @@ namespace Talnevia.fun
                     break;
                 case 4:
                     xpos = 0;
-                    ypos = (int)((WatemarkImg.Height * (float).50) - (waterImg.Height / 2));
+                    ypos = (int)((WatemarkImg.Height * .50F) - (waterImg.Height / 2));
                     break;
                 case 5:
-                    xpos = (int)((WatemarkImg.Width * (float).50) - (waterImg.Width / 2));
-                    ypos = (int)((WatemarkImg.Height * (float).50) - (waterImg.Height / 2));
+                    xpos = (int)((WatemarkImg.Width * .50F) - (waterImg.Width / 2));
+                    ypos = (int)((WatemarkImg.Height * .50F) - (waterImg.Height / 2));
                     break;
                 case 6:
                     xpos = WatemarkImg.Width - waterImg.Width;
-                    ypos = (int)((WatemarkImg.Height * (float).50) - (waterImg.Height / 2));
+                    ypos = (int)((WatemarkImg.Height * .50F) - (waterImg.Height / 2));
                     break;
                 case 7:
                     xpos = 0;
                     ypos = WatemarkImg.Height - waterImg.Height;
                     break;
                 case 8:
-                    xpos = (int)((WatemarkImg.Width * (float).50) - (waterImg.Width / 2));
+                    xpos = (int)((WatemarkImg.Width * .50F) - (waterImg.Width / 2));
                     ypos = WatemarkImg.Height - waterImg.Height;
                     break;
                 case 9:
@@ -507,7 +507,7 @@ namespace Talnevia.fun
             }
             int imgWidth = img.Width;
             int imgHeight = img.Height;
-            float maxWidth = (float)text.Length * FontSize;
+            float maxWidth = text.Length * FontSize;
             if (imgWidth - 100 < maxWidth)
             {
                 img.Dispose();

@@ -342,7 +342,7 @@ namespace Talnevia.fun
             string tmp = "";
             for (int i = 0; i < str.Length; i++)
             {
-                chr = (int)str[i];
+                chr = str[i];
                 if ((chr >= 19968 && chr <= 40869) || (chr >= 97 && chr <= 122) || (chr >= 65 && chr <= 90))
                 {
                     tmp += str[i];
