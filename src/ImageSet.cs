@@ -20,9 +20,9 @@ namespace Talnevia.fun
             SaveFileRootPath += "/" + Convert.ToString(DateTime.Today.Year % 10) + "/" + DateTime.Today.DayOfYear.ToString();
             FileSet.CreateDirectory(SaveFileRootPath);
 
-            string Regestr = @"http://([\w\-]+[.])+(net|com|cn|org|la|cc|hk|mo|tv|ru|by|ca|de|fr|in|jp|mx|my|nl|nu|sg|uk|us|tw|kr)(/[\w\-\?\.&%= ]+)+[.](gif|jpg|jpeg|jpe|bmp|png)";//来自 互联网的支持HTTP://得文件 正则表达式
+            string RegexStr = @"http://([\w\-]+[.])+(net|com|cn|org|la|cc|hk|mo|tv|ru|by|ca|de|fr|in|jp|mx|my|nl|nu|sg|uk|us|tw|kr)(/[\w\-\?\.&%= ]+)+[.](gif|jpg|jpeg|jpe|bmp|png)";//来自 互联网的支持HTTP://得文件 正则表达式
             List<string> al = new List<string>();
-            Regex r = new Regex(Regestr, RegexOptions.IgnoreCase);
+            Regex r = new Regex(RegexStr, RegexOptions.IgnoreCase);
             MatchCollection mc = r.Matches(HtmlCode);
 
             int n = 0;
@@ -171,7 +171,7 @@ namespace Talnevia.fun
         /// <returns>返回是否缩小 0=原始文件缩主失败 1=宽缩小了 2=高缩小了 3=宽高全缩略 4=原图本身就比缩略图小</returns>
         public static int MakeThumbnail(string originalImagePath, string thumbnailPath, int width, int height, int mode, bool IsSmallToo)
         {
-            int LittleModle = 0;
+            int LittleMode = 0;
             Image originalImage = null;
             try
             {
@@ -214,17 +214,17 @@ namespace Talnevia.fun
 
             if ((float)(Math.Abs(ow - oh) * 10) / Math.Max(ow, oh) < 1)
             {
-                LittleModle = 3;
+                LittleMode = 3;
             }
             else
             {
                 if (ow > oh)
                 {
-                    LittleModle = 1;
+                    LittleMode = 1;
                 }
                 else
                 {
-                    LittleModle = 2;
+                    LittleMode = 2;
                 }
             }
             switch (mode)
@@ -293,13 +293,13 @@ namespace Talnevia.fun
             }
             catch
             {
-                LittleModle = 0;
+                LittleMode = 0;
             }
             finally
             {
                 bitmap.Dispose();
             }
-            return LittleModle;
+            return LittleMode;
         }
 
         /// <summary>
@@ -376,8 +376,8 @@ namespace Talnevia.fun
                 return;
             }
 
-            Image WatemarkImg = new Bitmap(imgWidth, imgHeight);
-            Graphics g = Graphics.FromImage(WatemarkImg);
+            Image WatermarkImg = new Bitmap(imgWidth, imgHeight);
+            Graphics g = Graphics.FromImage(WatermarkImg);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
@@ -423,36 +423,36 @@ namespace Talnevia.fun
                     ypos = 0;
                     break;
                 case 2:
-                    xpos = (int)((WatemarkImg.Width * .50F) - (waterImg.Width / 2));
+                    xpos = (int)((WatermarkImg.Width * .50F) - (waterImg.Width / 2));
                     ypos = 0;
                     break;
                 case 3:
-                    xpos = WatemarkImg.Width - waterImg.Width;
+                    xpos = WatermarkImg.Width - waterImg.Width;
                     ypos = 0;
                     break;
                 case 4:
                     xpos = 0;
-                    ypos = (int)((WatemarkImg.Height * .50F) - (waterImg.Height / 2));
+                    ypos = (int)((WatermarkImg.Height * .50F) - (waterImg.Height / 2));
                     break;
                 case 5:
-                    xpos = (int)((WatemarkImg.Width * .50F) - (waterImg.Width / 2));
-                    ypos = (int)((WatemarkImg.Height * .50F) - (waterImg.Height / 2));
+                    xpos = (int)((WatermarkImg.Width * .50F) - (waterImg.Width / 2));
+                    ypos = (int)((WatermarkImg.Height * .50F) - (waterImg.Height / 2));
                     break;
                 case 6:
-                    xpos = WatemarkImg.Width - waterImg.Width;
-                    ypos = (int)((WatemarkImg.Height * .50F) - (waterImg.Height / 2));
+                    xpos = WatermarkImg.Width - waterImg.Width;
+                    ypos = (int)((WatermarkImg.Height * .50F) - (waterImg.Height / 2));
                     break;
                 case 7:
                     xpos = 0;
-                    ypos = WatemarkImg.Height - waterImg.Height;
+                    ypos = WatermarkImg.Height - waterImg.Height;
                     break;
                 case 8:
-                    xpos = (int)((WatemarkImg.Width * .50F) - (waterImg.Width / 2));
-                    ypos = WatemarkImg.Height - waterImg.Height;
+                    xpos = (int)((WatermarkImg.Width * .50F) - (waterImg.Width / 2));
+                    ypos = WatermarkImg.Height - waterImg.Height;
                     break;
                 case 9:
-                    xpos = WatemarkImg.Width - waterImg.Width;
-                    ypos = WatemarkImg.Height - waterImg.Height;
+                    xpos = WatermarkImg.Width - waterImg.Width;
+                    ypos = WatermarkImg.Height - waterImg.Height;
                     break;
             }
 
@@ -465,14 +465,14 @@ namespace Talnevia.fun
 
             try
             {
-                WatemarkImg.Save(filename, GetFormat(filename));
+                WatermarkImg.Save(filename, GetFormat(filename));
             }
             catch
             {
             }
             finally
             {
-                WatemarkImg.Dispose();
+                WatermarkImg.Dispose();
             }
         }
 
@@ -523,8 +523,8 @@ namespace Talnevia.fun
             Brush BrushBg = new SolidBrush(Color.Black);
             Pen penBg = new Pen(Color.Black);
 
-            Image WatemarkImg = new Bitmap(imgWidth, imgHeight);
-            Graphics g = Graphics.FromImage(WatemarkImg);
+            Image WatermarkImg = new Bitmap(imgWidth, imgHeight);
+            Graphics g = Graphics.FromImage(WatermarkImg);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
@@ -554,14 +554,14 @@ namespace Talnevia.fun
 
             try
             {
-                WatemarkImg.Save(filename, GetFormat(filename));
+                WatermarkImg.Save(filename, GetFormat(filename));
             }
             catch
             {
             }
             finally
             {
-                WatemarkImg.Dispose();
+                WatermarkImg.Dispose();
             }
         }
 

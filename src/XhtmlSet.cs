@@ -71,15 +71,15 @@ namespace Talnevia.fun
                 if (string.IsNullOrEmpty(alt))
                     alt = ImgAlt;
                 string width = GetShuXingValue(midstr, "width");
-                string higth = GetShuXingValue(midstr, "height");
+                string height = GetShuXingValue(midstr, "height");
 
                 // The tag is rebuilt from src, alt, width and height only, so any other attribute
                 // (class, style, title, onclick) is lost.
                 string img = "<img src=\"" + src + "\" alt=\"" + alt + "\"";
                 if (!string.IsNullOrEmpty(width))
                     img += " width=\"" + width + "\"";
-                if (!string.IsNullOrEmpty(higth))
-                    img += " height=\"" + higth + "\"";
+                if (!string.IsNullOrEmpty(height))
+                    img += " height=\"" + height + "\"";
                 img += " />";
 
                 HtmlCode = HtmlCode.Substring(0, i) + img + HtmlCode.Substring(j);
