@@ -71,7 +71,7 @@ namespace Talnevia.fun
             for (int i = 0; i < checkCode.Length; i++)
             {
                 int cindex = rand.Next(7);
-                int findex = rand.Next(6);
+                int findex = rand.Next(fonts.Length);
                 Font f = new Font(fonts[findex], 10, FontStyle.Bold);
                 Brush b = new SolidBrush(c[cindex]);
                 int top = 2;

@@ -573,8 +573,7 @@ namespace Talnevia.fun
             int r = int.Parse(strRGB.Substring(1, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int g = int.Parse(strRGB.Substring(3, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
             int b = int.Parse(strRGB.Substring(5, 2), System.Globalization.NumberStyles.AllowHexSpecifier);
-            Color color = System.Drawing.Color.FromArgb(r, g, b);//创建Color对象
-            return color;
+            return System.Drawing.Color.FromArgb(r, g, b);//创建Color对象
         }
 
         /// <summary>

@@ -32,8 +32,7 @@ namespace Talnevia.fun
         {
             string sTemp = Key;
             mobjCryptoService.GenerateKey();//此方法用于在未指定它们时自动生成密钥
-            byte[] bytTemp = mobjCryptoService.Key;
-            int KeyLength = bytTemp.Length;
+            int KeyLength = mobjCryptoService.Key.Length;
             if (sTemp.Length > KeyLength)
             {
                 sTemp = sTemp.Substring(0, KeyLength);
@@ -50,8 +49,7 @@ namespace Talnevia.fun
         {
             string sTemp = "YOUR_IV_PLACEHOLDER";
             mobjCryptoService.GenerateIV();//此方法用于在未指定它们时自动生成初始化向量
-            byte[] bytTemp = mobjCryptoService.IV;
-            int IVLength = bytTemp.Length;
+            int IVLength = mobjCryptoService.IV.Length;
             if (sTemp.Length > IVLength)
             {
                 sTemp = sTemp.Substring(0, IVLength);
