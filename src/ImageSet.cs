@@ -141,7 +141,7 @@ namespace Talnevia.fun
         /// <param name="width">指定宽度</param>
         /// <param name="height">指定高度</param>
         /// <param name="mode">
-        /// 式模: 0=默认 
+        /// 模式: 0=默认 
         /// 1=按指定宽度比例缩小 
         /// 2=按指定高度比例缩小 
         /// 3=按固定宽度高度居中截取缩小 (剪切部份图像)
@@ -161,7 +161,7 @@ namespace Talnevia.fun
         /// <param name="width">指定宽度</param>
         /// <param name="height">指定高度</param>
         /// <param name="mode">
-        /// 式模: 0=默认 
+        /// 模式: 0=默认 
         /// 1=按指定宽度比例缩小 
         /// 2=按指定高度比例缩小 
         /// 3=按固定宽度高度居中截取缩小 (剪切部份图像)
